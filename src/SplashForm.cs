@@ -73,6 +73,7 @@ namespace DrainPlanLauncher
                 int newHeight = (int)(rawLogo.Height * scale);
 
                 logoImage = new Bitmap(rawLogo, newWidth, newHeight);
+                rawLogo.Dispose();
             }
             catch (Exception ex)
             {
